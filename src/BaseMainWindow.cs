@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
+using System.Windows.Media;
 using System.Runtime.InteropServices;
 using System.Windows.Threading;
 namespace Solredex.CC.MainWindowContorl
@@ -78,10 +79,11 @@ namespace Solredex.CC.MainWindowContorl
 			{
 				IntPtr hWindow = new WindowInteropHelper(this).Handle;
 				long v_WindowLong = GetWindowLong(hWindow, GWL_STYLE);
-				// The region is built from ActualWidth and ActualHeight, so it has to be rebuilt
-				// whenever the size changes; a rounded rectangle with 12 by 12 corner ellipses
-				// clips the window.
-				SetWindowRgn(hWindow, CreateRoundRectRgn(0, 0, Convert.ToInt32(base.ActualWidth), Convert.ToInt32(base.ActualHeight), 12, 12), true);
+				// The region is built from ActualWidth and ActualHeight scaled to device pixels, so it
+				// has to be rebuilt whenever the size changes; a rounded rectangle with 12 by 12
+				// corner ellipses clips the window.
+				DpiScale v_Dpi = VisualTreeHelper.GetDpi(this);
+				SetWindowRgn(hWindow, CreateRoundRectRgn(0, 0, Convert.ToInt32(base.ActualWidth * v_Dpi.DpiScaleX), Convert.ToInt32(base.ActualHeight * v_Dpi.DpiScaleY), 12, 12), true);
 
 				// IsAutoHide is read only once, on Loaded; setting it later neither starts nor
 				// stops the timer.
@@ -93,13 +95,15 @@ namespace Solredex.CC.MainWindowContorl
 					_AutoHideTimer.Interval = TimeSpan.FromMilliseconds(AUTOHIDETIME);
 					_AutoHideTimer.Tick += new EventHandler(AutoHideTimer_Tick);
 					_AutoHideTimer.Start();
+					Closed += (s, a) => _AutoHideTimer.Stop();
 				}
 			};
 
 			SizeChanged += (sender, e) =>
 			{
 				IntPtr hWindow = new WindowInteropHelper(this).Handle;
-				SetWindowRgn(hWindow, CreateRoundRectRgn(0, 0, Convert.ToInt32(base.ActualWidth), Convert.ToInt32(base.ActualHeight), 12, 12), true);
+				DpiScale v_Dpi = VisualTreeHelper.GetDpi(this);
+				SetWindowRgn(hWindow, CreateRoundRectRgn(0, 0, Convert.ToInt32(base.ActualWidth * v_Dpi.DpiScaleX), Convert.ToInt32(base.ActualHeight * v_Dpi.DpiScaleY), 12, 12), true);
 			};
 			this.MouseDown += new MouseButtonEventHandler(BaseMainWindow_MouseDown);
 		}
@@ -130,14 +134,16 @@ namespace Solredex.CC.MainWindowContorl
 		{
 			// 声明坐标类型
 			POINT v_Point;
+			// The cursor comes in device pixels; Left, Top and the sizes are in WPF units.
+			DpiScale v_Dpi = VisualTreeHelper.GetDpi(this);
 
 			// 获取光标坐标
 			if (!GetCursorPos(out v_Point)) { return; }
 			else
-				if (v_Point.x >= this.Left &&
-					v_Point.x <= this.Left + this.ActualWidth &&
-					v_Point.y >= Top &&
-					v_Point.y <= Top + this.ActualHeight)
+				if (v_Point.x / v_Dpi.DpiScaleX >= this.Left &&
+					v_Point.x / v_Dpi.DpiScaleX <= this.Left + this.ActualWidth &&
+					v_Point.y / v_Dpi.DpiScaleY >= Top &&
+					v_Point.y / v_Dpi.DpiScaleY <= Top + this.ActualHeight)
 					this.ShowWindow();
 				else
 					HideWindow();
@@ -155,7 +161,7 @@ namespace Solredex.CC.MainWindowContorl
 			{
 				// 窗口停靠位置可能有9种，分别是。Top,Left,Right,LefeTop,LeftBottom，RightTop,RightBottom,
 				if (Top <= 0 && Left <= 0) { _Location = Location.LeftTop; }
-				else if (Top <= 0 && Left > SystemParameters.WorkArea.Width - ActualWidth)
+				else if (Top <= 0 && Left >= SystemParameters.WorkArea.Width - ActualWidth)
 				{ _Location = Location.RightTop; }
 				else if (Left <= 0 && Top >= SystemParameters.WorkArea.Height - ActualHeight)
 				{ _Location = Location.LeftBottom; }
