@@ -66,7 +66,7 @@ namespace Solredex.CC.MainWindowContorl
 		private Location _Location;
 		public bool IsAutoHide;         // 程序开始启动时否自动隐藏
 
-		private bool _IsHidded;                     // 是不是已隐藏了
+		private bool _IsHidden;                     // 是不是已隐藏了
 		private DispatcherTimer _AutoHideTimer;     // 自动隐藏定时器
 		#endregion
 		#endregion
@@ -157,7 +157,7 @@ namespace Solredex.CC.MainWindowContorl
 		{
 			// Edge detection is skipped while hidden, because hiding moves the window off-screen
 			// and would otherwise overwrite the remembered edge with a different one.
-			if (!_IsHidded)
+			if (!_IsHidden)
 			{
 				// 窗口停靠位置可能有9种，分别是。Top,Left,Right,LefeTop,LeftBottom，RightTop,RightBottom,
 				if (Top <= 0 && Left <= 0) { _Location = Location.LeftTop; }
@@ -181,20 +181,20 @@ namespace Solredex.CC.MainWindowContorl
 		/// </summary>
 		private void ShowWindow()
 		{
-			if (_IsHidded)
+			if (_IsHidden)
 				switch (_Location)
 				{
 					case Location.None: break;
-					case Location.Top: Top = 0; _IsHidded = false; UpdateLayout(); break;
-					case Location.LeftTop: Top = 0; Left = 0; _IsHidded = false; UpdateLayout(); break;
-					case Location.RightTop: Left = SystemParameters.WorkArea.Width - ActualWidth; Top = 0; _IsHidded = false; UpdateLayout(); break;
-					case Location.Left: Left = 0; _IsHidded = false; UpdateLayout(); break;
-					case Location.Right: Left = SystemParameters.WorkArea.Width - this.ActualWidth; _IsHidded = false; UpdateLayout(); break;
-					case Location.Bottom: Top = SystemParameters.WorkArea.Height - ActualHeight; _IsHidded = false; UpdateLayout(); break;
+					case Location.Top: Top = 0; _IsHidden = false; UpdateLayout(); break;
+					case Location.LeftTop: Top = 0; Left = 0; _IsHidden = false; UpdateLayout(); break;
+					case Location.RightTop: Left = SystemParameters.WorkArea.Width - ActualWidth; Top = 0; _IsHidden = false; UpdateLayout(); break;
+					case Location.Left: Left = 0; _IsHidden = false; UpdateLayout(); break;
+					case Location.Right: Left = SystemParameters.WorkArea.Width - this.ActualWidth; _IsHidden = false; UpdateLayout(); break;
+					case Location.Bottom: Top = SystemParameters.WorkArea.Height - ActualHeight; _IsHidden = false; UpdateLayout(); break;
 					// The bottom corners restore only Left, since hiding already left Top aligned
 					// with the work area bottom.
-					case Location.LeftBottom: Left = 0; _IsHidded = false; UpdateLayout(); break;
-					case Location.RightBottom: Left = SystemParameters.WorkArea.Width - ActualWidth; _IsHidded = false; UpdateLayout(); break;
+					case Location.LeftBottom: Left = 0; _IsHidden = false; UpdateLayout(); break;
+					case Location.RightBottom: Left = SystemParameters.WorkArea.Width - ActualWidth; _IsHidden = false; UpdateLayout(); break;
 					default: break;
 				}
 		}
@@ -204,24 +204,24 @@ namespace Solredex.CC.MainWindowContorl
 		/// </summary>
 		private void HideWindow()
 		{
-			if (!_IsHidded)
+			if (!_IsHidden)
 				switch (_Location)
 				{ //只设置停靠Top、Left、Right、Bottom、LeftTop、LeftBottom、RightTop、RightBottom自动隐藏支持，其他不支持
 					case Location.None: break;
 					// Hiding leaves a strip of BORDER (3) units on screen; with ActualHeight 400,
 					// Top becomes 3 - 400 = -397, so only the bottom 3 units stay visible.
-					case Location.Top: Top = BORDER - ActualHeight; _IsHidded = true; break;
-					case Location.LeftTop: Top = BORDER - ActualHeight; Left = 0; _IsHidded = true; break;
-					case Location.RightTop: Left = SystemParameters.WorkArea.Width - ActualWidth; Top = BORDER - ActualHeight; _IsHidded = true; break;
-					case Location.Left: Left = BORDER - ActualWidth; _IsHidded = true; break;
-					case Location.Right: Left = SystemParameters.WorkArea.Width - BORDER; _IsHidded = true; _AutoHideTimer.Start(); break;
+					case Location.Top: Top = BORDER - ActualHeight; _IsHidden = true; break;
+					case Location.LeftTop: Top = BORDER - ActualHeight; Left = 0; _IsHidden = true; break;
+					case Location.RightTop: Left = SystemParameters.WorkArea.Width - ActualWidth; Top = BORDER - ActualHeight; _IsHidden = true; break;
+					case Location.Left: Left = BORDER - ActualWidth; _IsHidden = true; break;
+					case Location.Right: Left = SystemParameters.WorkArea.Width - BORDER; _IsHidden = true; _AutoHideTimer.Start(); break;
 					// Bottom and Right hide by placing the window BORDER units inside the work
 					// area edge, so only the near strip stays visible.
-					case Location.Bottom: Top = SystemParameters.WorkArea.Height - BORDER; _IsHidded = true; break;
+					case Location.Bottom: Top = SystemParameters.WorkArea.Height - BORDER; _IsHidden = true; break;
 					// The bottom corners hide sideways only; Top is snapped to the work area
 					// bottom edge and the window slides off the left or right side.
-					case Location.LeftBottom: Left = BORDER - ActualWidth; Top = SystemParameters.WorkArea.Height - ActualHeight; _IsHidded = true; break;
-					case Location.RightBottom: Left = SystemParameters.WorkArea.Width - BORDER; Top = SystemParameters.WorkArea.Height - ActualHeight; _IsHidded = true; break;
+					case Location.LeftBottom: Left = BORDER - ActualWidth; Top = SystemParameters.WorkArea.Height - ActualHeight; _IsHidden = true; break;
+					case Location.RightBottom: Left = SystemParameters.WorkArea.Width - BORDER; Top = SystemParameters.WorkArea.Height - ActualHeight; _IsHidden = true; break;
 					default: break;
 				}
 		}
