@@ -50,7 +50,7 @@ namespace Solredex.CC.MainWindowContorl
 			RightBottom = 0x08,
 		}
 
-		#region Funciton
+		#region Function
 		[DllImport("User32.dll", EntryPoint = "SetWindowRgn")]
 		public static extern int SetWindowRgn(IntPtr handle, IntPtr handleRegion, bool regraw);
 		[DllImport("gdi32.dll", EntryPoint = "CreateRoundRectRgn")]
@@ -159,7 +159,7 @@ namespace Solredex.CC.MainWindowContorl
 			// and would otherwise overwrite the remembered edge with a different one.
 			if (!_IsHidden)
 			{
-				// 窗口停靠位置可能有9种，分别是。Top,Left,Right,LefeTop,LeftBottom，RightTop,RightBottom,
+				// 窗口停靠位置可能有9种，分别是。Top,Left,Right,LeftTop,LeftBottom，RightTop,RightBottom,
 				if (Top <= 0 && Left <= 0) { _Location = Location.LeftTop; }
 				else if (Top <= 0 && Left >= SystemParameters.WorkArea.Width - ActualWidth)
 				{ _Location = Location.RightTop; }
